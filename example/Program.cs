@@ -35,7 +35,8 @@ namespace TEAM_SD_Install
             if (!dir.EndsWith(Path.DirectorySeparatorChar.ToString())) { dir += Path.DirectorySeparatorChar; }
 
             cKLInstall kl = new cKLInstall(ref g);
-            Console.WriteLine("1. Workstation ID: " + kl._snCDriveGetWithDashes());
+            string wsId = kl._snCDriveGetWithDashes();
+            Console.WriteLine("1. Workstation ID: " + wsId);
             Console.WriteLine("2. Dongle driver installed: " + new cUSB().isKeylokinstalled());
 
             bool isLic = kl._decodeKey(cKLInstall._typKey.license, key);
@@ -69,7 +70,7 @@ namespace TEAM_SD_Install
             menu.Items.Add(file);
 
             ToolStrip tools = new ToolStrip();
-            tools.Items.Add(new ToolStripLabel("Workstation " + kl._snCDriveGetWithDashes()));
+            tools.Items.Add(new ToolStripLabel("Workstation " + wsId));
 
             new cTSRender().Apply(menu);
             new cTSRender().Apply(tools);
