@@ -26,15 +26,18 @@ namespace TEAM_SD_Install
             // Opened read-only. A missing key yields an empty array rather than null.
             RegistryKey key = Registry.LocalMachine.OpenSubKey(pKey, false);
             if (key == null) return new string[0];
-            return key.GetValueNames();
+            string[] names = key.GetValueNames();
+            key.Close();
+            return names;
         }
         
         public string ReadValue(string pKey)
         {
-            // Read the stored value
+            // Read the stored (default) value of the key
             RegistryKey key = Registry.LocalMachine.OpenSubKey(pKey, false);
             if (key == null) return "";
-            object regObj = key.GetValue( pKey );
+            object regObj = key.GetValue( "" );
+            key.Close();
             if (regObj == null) return "";
             return regObj.ToString();
         }
@@ -50,6 +53,7 @@ namespace TEAM_SD_Install
             string registryKeyName = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
 
             RegistryKey rk = Registry.LocalMachine.OpenSubKey(registryKeyName, true);
+            if (rk == null) return;
             // throwOnMissingSubKey is false, so a missing TEAM6 entry is not an error.
             rk.DeleteSubKeyTree("TEAM6", false);
             rk.Close();

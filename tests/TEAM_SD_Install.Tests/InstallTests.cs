@@ -82,10 +82,10 @@ namespace TEAM_SD_Install.Tests
                 reg.WriteValue("DisplayName", "TEAM_SD_Install");
                 Assert.Contains("DisplayName", reg.GetValueNames(Entry));
 
-                reg.WriteValue(Entry, "42");
+                reg.WriteValue("", "42");   // the entry's default value
                 Assert.Equal("42", reg.ReadValue(Entry));
                 Assert.Equal(42, reg.getInt(Entry));
-                reg.WriteValue(Entry, "Yes");
+                reg.WriteValue("", "Yes");
                 Assert.True(reg.check(Entry, "YES"));
                 Assert.False(reg.check(Entry, "no"));
 
