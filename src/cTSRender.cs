@@ -27,7 +27,7 @@ namespace TEAM_SD_Install
             get { return colMenu; }
         }
 
-        public override System.Drawing.Color MenuStripGradientBegin
+        public override Color MenuStripGradientBegin
         {
             get { return colMenu; }
         }
@@ -46,7 +46,7 @@ namespace TEAM_SD_Install
             t.RoundedEdges = false;
 
             ts.Renderer = t;
-            ts.ForeColor = System.Drawing.Color.Black;
+            ts.ForeColor = Color.Black;
         }
     }
 }
