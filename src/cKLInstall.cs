@@ -73,9 +73,8 @@ namespace TEAM_SD_Install
         /// </summary>
         public string _snCDriveGetWithDashes()
         {
-            string sn = "";
             cDrive d = new cDrive("C");
-            sn = d.SerialNumber;
+            string sn = d.SerialNumber;
 
             return sn.Substring(0,4) + "-" + sn.Substring(4,4) + "-" + sn.Substring(8,2);
         }
